@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.InputSystem;
-using UnityEngine.InputSystem.Interactions;
 using DungeonsOfLoot.Core;
 using UnityEngine.UI;
 using TMPro;

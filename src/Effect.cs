@@ -1,5 +1,4 @@
 using System;
-using OwnUtilities;
 using UnityEngine;
 [CreateAssetMenu(menuName = "Dungeon of Loot/Effect")]
 public class Effect : ScriptableObject
@@ -14,11 +13,11 @@ public class Effect : ScriptableObject
 
     /// <summary>
     /// Returns Amount percent of initialValue, e.g. 200 with Amount 15 gives 30. The result is
-    /// negative for Buff and positive for every other type.
+    /// positive for Buff, which raises, and negative for every other type.
     /// </summary>
     public float CalculateEffectAmount(float initialValue)
     {
-        if (Type != BuffOrDebuff.Buff)
+        if (Type == BuffOrDebuff.Buff)
             return initialValue / 100 * Amount;
         else
             return -(initialValue / 100 * Amount);

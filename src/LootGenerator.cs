@@ -84,8 +84,8 @@ public static class LootGenerator
 
     private static Color GetValueColour(int value)
     {
-        // Each band covers MinValue exclusive to MaxValue inclusive, e.g. 0 to 50 covers 1 to 50.
+        // Each band covers MinValue to MaxValue inclusive, e.g. 0 to 50 covers 0 to 50.
         // Bands must cover every rolled value or First throws.
-        return _valueColours.First(c => c.MinValue < value && value <= c.MaxValue).Colour;
+        return _valueColours.First(c => c.MinValue <= value && value <= c.MaxValue).Colour;
     }
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.InputSystem;
-using UnityEngine.InputSystem.Interactions;
 using UnityEngine.UI;
 using DungeonsOfLoot.Core;
 using DungeonsOfLoot.Managers.General;

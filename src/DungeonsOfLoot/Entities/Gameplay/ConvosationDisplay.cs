@@ -1,6 +1,5 @@
 using DungeonsOfLoot.Core;
 using DungeonsOfLoot.Managers.General;
-using DungeonsOfLoot.Tools;
 using JetBrains.Annotations;
 using TMPro;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DungeonsOfLoot.Core;
 using DungeonsOfLoot.Managers.General;
-using DungeonsOfLoot.Tools;
 using JetBrains.Annotations;
 using TMPro;
 using UnityEngine;

@@ -1,6 +1,4 @@
-using DungeonsOfLoot.Apis.LootApi;
 using DungeonsOfLoot.Core;
-using DungeonsOfLoot.Entities.Api.Loot;
 using DungeonsOfLoot.Entities.General;
 using System;
 using System.Collections.Generic;
@@ -146,9 +144,7 @@ namespace DungeonsOfLoot.Managers.CoreGame
 
         public List<RoomName> GetRoomNamesByDungeonNumber()
         {
-            // The dungeon number is offset by one here. Dungeon 1 matches room names tagged
-            // Dungeon 2.
-            var rooms = _roomNames.Rooms.Where(n => n.Dungeon == _dungeonNumber + 1).ToList();
+            var rooms = _roomNames.Rooms.Where(n => n.Dungeon == _dungeonNumber).ToList();
             return rooms;
 
         }

@@ -1,4 +1,3 @@
-using DungeonsOfLoot.Atributes.Enums;
 using DungeonsOfLoot.Core;
 using DungeonsOfLoot.Entities.Gameplay;
 using DungeonsOfLoot.Enums;
@@ -437,15 +436,12 @@ namespace DungeonsOfLoot.Managers.CoreGame
             {
                 for (int y = 0; y < tilemap.YSize; y++)
                 {
-                    // This first assignment is always overwritten by the next statement, so the
-                    // loot sprite passed to SetupTile depends only on the collected flag.
                     Sprite extraInfo = tiles[x, y] == TileType.FloorWithLoot && roomLocation.ContainsLoot
                                        ? _currentTheme.LootClosed
                                        : null;
 
-                    extraInfo = roomLocation.LootCollected[x, y] && roomLocation.ContainsLoot
-                                ? _currentTheme.LootOpen
-                                : _currentTheme.LootClosed;
+                    if (extraInfo != null && roomLocation.LootCollected[x, y])
+                        extraInfo = _currentTheme.LootOpen;
 
                     if (tiles[x, y] == TileType.Floor)
                         availableSpawns.Add(new Vector2(x, y));
@@ -720,6 +716,8 @@ namespace DungeonsOfLoot.Managers.CoreGame
 
             // If an unlock is granted, the callback flags it for viewing before the same scene is
             // loaded again below.
+            PlayerPrefs.SetInt("GoldFromRun", _inventoryValue + _inventoryBonus);
+
             _unlockManager.TryUnlock(dungeonNumber, () =>
             {
                 if (_unlockManager.GetUnlockById(dungeonNumber) != null)

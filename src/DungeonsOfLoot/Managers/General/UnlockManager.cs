@@ -36,7 +36,7 @@ namespace DungeonsOfLoot.Managers.General
 		
 		/// <summary>
 		/// Returns false when the id is not defined in _unlocks or is already unlocked. On success
-		/// it saves the whole list and flags the "Unlocks" notification.
+		/// it saves the whole list, flags the "Unlocks" notification and runs success.
 		/// </summary>
 		public bool TryUnlock(int unlockId, Action success = null)
 		{
@@ -50,6 +50,7 @@ namespace DungeonsOfLoot.Managers.General
 			_unlockedItems.Add(unlockId);
 			WorldManager.SaveUnlocks(_unlockedItems);
 			WorldManager.SetUnreadNotificationState("Unlocks", true, () => { });
+			success?.Invoke();
 			return true;
 		}
 

@@ -154,21 +154,21 @@ namespace DungeonsOfLoot.Managers.General
 
 		public static void UpdateMusicVolume(float newVolume)
 		{
-			BackgroundMusicVolume = Math.Remap(newVolume, 0, 100, -80, 0);
-			// PlayerPrefs keeps the raw 0–100 value.
+			// Kept as the 0–100 setting, as PlayerPrefs stores it; the title maps it for the mixer.
+			BackgroundMusicVolume = newVolume;
 			PlayerPrefs.SetFloat("MusicVolume", newVolume);
 		}
 
 		public static void UpdateSfxVolume(float newVolume)
 		{
-			SoundEffectsVolume = Math.Remap(newVolume, 0, 100, -80, 0);
+			SoundEffectsVolume = newVolume;
 			PlayerPrefs.SetFloat("EffectsVolume", newVolume);
 		}
 
 		public static void ResetVolumes()
 		{
-			BackgroundMusicVolume = Math.Remap(50, 0, 100, -80, 0);
-			SoundEffectsVolume = Math.Remap(50, 0, 100, -80, 0);
+			BackgroundMusicVolume = 50;
+			SoundEffectsVolume = 50;
 
 			PlayerPrefs.SetFloat("MusicVolume", 50);
 			PlayerPrefs.SetFloat("EffectsVolume", 50);

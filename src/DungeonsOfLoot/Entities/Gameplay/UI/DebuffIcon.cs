@@ -1,5 +1,4 @@
 using DungeonsOfLoot.Core;
-using DungeonsOfLoot.Managers.Gameplay.World;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
