@@ -86,6 +86,14 @@ namespace UnityEngine.UI
     public class Button : Selectable
     {
         public Events.UnityEvent onClick = new Events.UnityEvent();
+
+        /// <summary>A click or submit press: only an active button that can be interacted with fires.</summary>
+        public void OnSubmit(BaseEventData eventData)
+        {
+            for (var t = transform; t != null; t = t.parent)
+                if (t.GetComponent<CanvasGroup>() is CanvasGroup group && !group.interactable) return;
+            if (gameObject.activeInHierarchy && interactable) onClick.Invoke();
+        }
     }
 
     public class Slider : Selectable

@@ -46,6 +46,7 @@ namespace UnityEngine
             if (original is GameObject go)
             {
                 var clone = CloneTree(go, map);
+                clone.name += "(Clone)";
                 foreach (var pair in map.ToList())
                     if (pair.Key is Component && pair.Key is not Transform)
                         CopyFields(pair.Key, pair.Value, map);
@@ -58,7 +59,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject original, Dictionary<object, object> map)
         {
-            var clone = new GameObject(original.name + "(Clone)", original.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
+            var clone = new GameObject(original.name, original.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             clone.SetActive(original.activeSelf);
             map[original] = clone;
             map[original.transform] = clone.transform;

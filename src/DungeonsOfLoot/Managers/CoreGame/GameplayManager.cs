@@ -344,8 +344,8 @@ namespace DungeonsOfLoot.Managers.CoreGame
 
                 var currentRoom = _dungeonState.InitialiseState(dungeonRooms, _dungeonManager.GetRoomNamesByDungeonNumber(), _currentDungeonLayout, _minLoot, _minNpcStatues);
 
-                _minimap[currentRoom.X, currentRoom.Y] = MiniMapState.CurrentLocation;
                 _minimap = _dungeonState.UpdateLootRooms(_minimap);
+                _minimap[currentRoom.X, currentRoom.Y] = MiniMapState.CurrentLocation;
 
                 var endRoom = _dungeonState.GetEndRoom();
                 _minimap[endRoom.X, endRoom.Y] = MiniMapState.End;
