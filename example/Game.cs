@@ -73,7 +73,7 @@ namespace DungeonsOfLoot.Example
             if (words.Length == 0)
                 return;
             if (words[0] == "wait")
-                Pass(float.Parse(words[1], CultureInfo.InvariantCulture));
+                Pass(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1f);
             else if (_commands.TryGetValue(words[0], out var command))
             {
                 command(words.Length > 1 ? words[1] : null);

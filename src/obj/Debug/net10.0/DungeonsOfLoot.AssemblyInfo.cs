@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("DungeonsOfLoot")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+f18c571575a7dcf425d5e9516ad43b7c7ecefe58")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+7cb4af96e50dc5bac407d6c107e4ebd5fdf7bb7e")]
 [assembly: System.Reflection.AssemblyProductAttribute("DungeonsOfLoot")]
 [assembly: System.Reflection.AssemblyTitleAttribute("DungeonsOfLoot")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
