@@ -60,6 +60,20 @@ namespace DungeonsOfLoot.Tests
             return printed;
         }
 
+        /// <summary>Tries seeds in turn until a run starts in a room that fits.</summary>
+        public static Play Until(Func<RoomLocation, bool> wanted, string mode = "random", params (string key, int value)[] prefs)
+        {
+            for (int seed = 1; seed < 100; seed++)
+            {
+                var play = new Play(seed);
+                play.StartRun(mode, 1, prefs);
+                if (wanted(State.CurrentRoom))
+                    return play;
+                play.Dispose();
+            }
+            throw new InvalidOperationException("no seed starts in such a room");
+        }
+
         public static GameplayManager Gameplay => Game.Find<GameplayManager>();
         public static DungeonState State => Field<DungeonState>(Gameplay, "_dungeonState");
         public static PlayerObject Player => Game.Find<PlayerObject>();
