@@ -41,7 +41,6 @@ namespace UnityEngine
         public static void Frame(float deltaTime)
         {
             Time.deltaTime = deltaTime;
-            Time.time += deltaTime;
             var behaviours = _objects.Where(o => o.activeInHierarchy)
                                      .SelectMany(o => o.components.OfType<MonoBehaviour>())
                                      .ToList();
@@ -164,7 +163,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float time { get; internal set; }
     }
 }
 

@@ -126,7 +126,6 @@ namespace UnityEngine
         public Transform transform { get; }
         public bool activeSelf { get; private set; } = true;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public GameObject gameObject => this;
 
         public void SetActive(bool value) => activeSelf = value;
 
@@ -156,7 +155,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get => _gameObject; internal set => _gameObject = value; }
         public Transform transform => gameObject.transform;
-        public new string name { get => gameObject.name; set => gameObject.name = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
@@ -186,7 +184,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
     }
 
     public class Transform : Component
@@ -199,7 +196,6 @@ namespace UnityEngine
         public Quaternion rotation = Quaternion.identity;
 
         public Transform parent { get => _parent; set => SetParent(value); }
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
         public Vector3 position
