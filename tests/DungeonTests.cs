@@ -10,8 +10,6 @@ namespace DungeonsOfLoot.Tests
 {
     public class DungeonTests
     {
-        static readonly (string, int) NoEmptiness = ("EmptinessSpawns", 0);
-
         [Fact]
         public void RunStartsInTheStartRoomWithItsNameMinimapAndControlHelper()
         {
@@ -53,7 +51,7 @@ namespace DungeonsOfLoot.Tests
         [Fact]
         public void PlayerStepsOneTileWallsAndEdgesStopItAndStepsToggleWalls()
         {
-            using var play = Play.Until(r => r.Room.name == "room a", "random", NoEmptiness);
+            using var play = Play.Until(r => r.Room.name == "room a", "random", Play.NoEmptiness);
             play.WalkTo(1, 1);
             play.Do("left", "down");
             Assert.Equal((1, 1), Play.Position);
@@ -78,11 +76,11 @@ namespace DungeonsOfLoot.Tests
         public void DoorLeadsToTheNeighbourAndBackToTheRoomAsItWasLeft()
         {
             using var play = new Play();
-            play.StartRun("random", 1, NoEmptiness);
+            play.StartRun("random", 1, Play.NoEmptiness);
             var start = Play.State.CurrentRoom;
             var types = Play.Tiles.ToDictionary(t => (t.TileX, t.TileY), t => t.TileType);
             var next = Play.State.Rooms.First(r => !r.IsEnd && System.Math.Abs(r.X - start.X) + System.Math.Abs(r.Y - start.Y) == 1);
-            var direction = next.X > start.X ? TransitionDirection.Right : next.X < start.X ? TransitionDirection.Left : next.Y > start.Y ? TransitionDirection.Up : TransitionDirection.Down;
+            var direction = Play.Towards(start, next);
 
             var screen = play.ThroughDoor(direction);
             Assert.Same(next, Play.State.CurrentRoom);
@@ -99,8 +97,7 @@ namespace DungeonsOfLoot.Tests
             var map = Game.Find<RawImage>("Minimap").texture;
             Assert.Equal((Color.yellow, Color.cyan), (map.GetPixel(start.X, start.Y), map.GetPixel(next.X, next.Y)));
 
-            play.ThroughDoor(direction == TransitionDirection.Right ? TransitionDirection.Left : direction == TransitionDirection.Left ? TransitionDirection.Right
-                             : direction == TransitionDirection.Up ? TransitionDirection.Down : TransitionDirection.Up);
+            play.ThroughDoor(Play.Towards(next, start));
             Assert.Same(start, Play.State.CurrentRoom);
             Assert.Equal(types, Play.Tiles.ToDictionary(t => (t.TileX, t.TileY), t => t.TileType));
         }
@@ -130,7 +127,7 @@ namespace DungeonsOfLoot.Tests
         [Fact]
         public void NothingSpreadsWithTheEmptinessModifierOff()
         {
-            using var play = Play.Until(r => r.Room.name != "end room", "random", NoEmptiness);
+            using var play = Play.Until(r => r.Room.name != "end room", "random", Play.NoEmptiness);
             for (int i = 0; i < 30; i++)
                 play.Do(i % 2 == 0 ? "right" : "left");
             Assert.All(Play.Tiles, t => Assert.Equal(0, t.EmptinessStage));
@@ -143,7 +140,7 @@ namespace DungeonsOfLoot.Tests
         public void RoomsShuffleOnTheTimerFasterWithAHigherDivider(int divider, float wait, bool shuffled)
         {
             using var play = new Play();
-            play.StartRun("random", 1, NoEmptiness, ("DifficultyDivider", divider));
+            play.StartRun("random", 1, Play.NoEmptiness, ("DifficultyDivider", divider));
             var order = Play.State.Rooms.Select(r => r.Id).ToList();
             play.Do($"wait {wait}");
             Assert.Equal(shuffled, !order.SequenceEqual(Play.State.Rooms.Select(r => r.Id)));
@@ -154,7 +151,7 @@ namespace DungeonsOfLoot.Tests
         public void PauseStopsMovesAndExitReturnsToTheTitle()
         {
             using var play = new Play();
-            play.StartRun("random", 1, NoEmptiness);
+            play.StartRun("random", 1, Play.NoEmptiness);
             var at = Play.Position;
             Assert.Contains("Paused", play.Do("pause"));
             play.Do("up", "down", "left", "right");

@@ -8,8 +8,6 @@ namespace DungeonsOfLoot.Tests
 {
     public class LootTests
     {
-        static readonly (string, int) NoEmptiness = ("EmptinessSpawns", 0);
-
         static DungeonTile GoToClosedLoot(Play play)
         {
             play.GoToRoom(Play.State.Rooms.First(r => r.ContainsLoot && r.Room.name != "end room"));
@@ -29,7 +27,7 @@ namespace DungeonsOfLoot.Tests
         public void LootBoxShowsAGeneratedItemThatCanBeDroppedOrTakenOnce()
         {
             using var play = new Play();
-            play.StartRun("random", 1, NoEmptiness);
+            play.StartRun("random", 1, Play.NoEmptiness);
             var box = GoToClosedLoot(play);
             var screen = play.WalkTo(box.TileX, box.TileY);
             Assert.Matches(@"Loot: The (Sword|Axe|Ring|Amulet) of (Wonder|Despair|Echoes)\.\nLoot Icon: \[(weapon|trinket) icon\]", screen);
@@ -61,7 +59,7 @@ namespace DungeonsOfLoot.Tests
         public void StoryLootBoxOffersTheDungeonsNextStoryItem()
         {
             using var play = new Play();
-            play.StartRun("story", 1, NoEmptiness);
+            play.StartRun("story", 1, Play.NoEmptiness);
             var box = GoToClosedLoot(play);
             var screen = play.WalkTo(box.TileX, box.TileY);
             Assert.Contains("Item: Relic 1 of Lilium\nItem Story: Part 1 of the story of Lilium.", screen);
@@ -72,7 +70,7 @@ namespace DungeonsOfLoot.Tests
         [InlineData(0, 0)]
         public void NpcAndStatueTilesTellTheirConversation(int npcs, int statues)
         {
-            using var play = Play.Until(r => r.Room.name != "end room", "random", NoEmptiness, ("DungeonsHaveNpcs", npcs), ("DungeonsHaveStatues", statues));
+            using var play = Play.Until(r => r.Room.name != "end room", "random", Play.NoEmptiness, ("DungeonsHaveNpcs", npcs), ("DungeonsHaveStatues", statues));
             var room = Play.State.CurrentRoom;
             room.ContainsNpcOrStatues = true;
             Play.Gameplay.UpdateRoom(room, false);
@@ -91,7 +89,7 @@ namespace DungeonsOfLoot.Tests
         [Fact]
         public void DogStatueGivesOneItemWhenPetted()
         {
-            using var play = Play.Until(r => r.Room.name == "room a", "random", NoEmptiness);
+            using var play = Play.Until(r => r.Room.name == "room a", "random", Play.NoEmptiness);
             var room = Play.State.CurrentRoom;
             room.HasDogStatue = true;
             Play.Gameplay.UpdateRoom(room, false);
@@ -113,7 +111,7 @@ namespace DungeonsOfLoot.Tests
         public void RandomRunFinishesWithItsGoldStashedAndTheDungeonUnlocked()
         {
             using var play = new Play();
-            play.StartRun("random", 1, NoEmptiness, ("PlayerGold", 100));
+            play.StartRun("random", 1, Play.NoEmptiness, ("PlayerGold", 100));
             var box = GoToClosedLoot(play);
             play.WalkTo(box.TileX, box.TileY);
             play.Do("take");
@@ -135,10 +133,10 @@ namespace DungeonsOfLoot.Tests
         public void StoryEndRoomOpensWithTwelveItemsAndItsFinalItemFinishesTheDungeon()
         {
             using var play = new Play();
-            play.StartRun("story", 1, NoEmptiness);
+            play.StartRun("story", 1, Play.NoEmptiness);
             var end = Play.State.GetEndRoom();
             var before = Play.State.Rooms.First(r => !r.IsEnd && System.Math.Abs(r.X - end.X) + System.Math.Abs(r.Y - end.Y) == 1);
-            var toEnd = end.X > before.X ? TransitionDirection.Right : end.X < before.X ? TransitionDirection.Left : end.Y > before.Y ? TransitionDirection.Up : TransitionDirection.Down;
+            var toEnd = Play.Towards(before, end);
             play.GoToRoom(before);
             for (int i = 0; i < 11; i++)
                 Play.Player.AddLoot(Item());
@@ -166,7 +164,7 @@ namespace DungeonsOfLoot.Tests
         public void SteppingIntoEmptinessFailsTheRun(string mode, string text, int gold)
         {
             using var play = new Play();
-            play.StartRun(mode, 1, NoEmptiness, ("PlayerGold", 100));
+            play.StartRun(mode, 1, Play.NoEmptiness, ("PlayerGold", 100));
             var room = Play.State.CurrentRoom;
             var (x, y) = Play.Position;
             var hole = new[] { (x + 1, y), (x - 1, y), (x, y + 1), (x, y - 1) }.First(p => Play.Tile(p.Item1, p.Item2).TileType == TileType.Floor);

@@ -147,6 +147,12 @@ namespace DungeonsOfLoot.Tests
             return WalkTo(door.TileX, door.TileY);
         }
 
+        public static readonly (string, int) NoEmptiness = ("EmptinessSpawns", 0);
+
+        /// <summary>The side of a room that its neighbour lies on.</summary>
+        public static TransitionDirection Towards(RoomLocation from, RoomLocation to) =>
+            to.X > from.X ? TransitionDirection.Right : to.X < from.X ? TransitionDirection.Left : to.Y > from.Y ? TransitionDirection.Up : TransitionDirection.Down;
+
         /// <summary>Goes from room to room through the doors until it stands in the room.</summary>
         public void GoToRoom(RoomLocation target)
         {
@@ -168,7 +174,7 @@ namespace DungeonsOfLoot.Tests
             foreach (var room in path)
             {
                 var current = State.CurrentRoom;
-                ThroughDoor(room.X > current.X ? TransitionDirection.Right : room.X < current.X ? TransitionDirection.Left : room.Y > current.Y ? TransitionDirection.Up : TransitionDirection.Down);
+                ThroughDoor(Towards(current, room));
                 Assert.Same(room, State.CurrentRoom);
             }
         }
