@@ -30,8 +30,17 @@ public class ItemPickupUi : ManagedObjectBehaviour
         managers.TryGetComponent(out _visuals);
         // started and canceled bracket the hold. UpdateMe reads the scroll value only while the
         // input is held.
-        _scrollAction.action.started += _ => _scrolling = true;
-        _scrollAction.action.canceled += _ => _scrolling = false;
+        _scrollAction.action.started += StartScrolling;
+        _scrollAction.action.canceled += StopScrolling;
+    }
+
+    private void StartScrolling(InputAction.CallbackContext context) => _scrolling = true;
+    private void StopScrolling(InputAction.CallbackContext context) => _scrolling = false;
+
+    private void OnDestroy()
+    {
+        _scrollAction.action.started -= StartScrolling;
+        _scrollAction.action.canceled -= StopScrolling;
     }
 
     public override void UpdateMe()
@@ -54,6 +63,10 @@ public class ItemPickupUi : ManagedObjectBehaviour
         var pivot = _scrollContent.pivot;
         pivot.y = 1f;
         _scrollContent.pivot = pivot;
+
+        // The previous item's effect slots go before this item's are added.
+        foreach (Transform oldSlot in _buffDebuffHolder)
+            Destroy(oldSlot.gameObject);
 
         foreach (var effect in loot.Effects)
         {

@@ -35,6 +35,7 @@ public class SpawnFromSpawners : EmptinessSpawningBase
             bool foundSpawner = false;
             List<DungeonTile> possibleSpawn = new List<DungeonTile>();
             List<DungeonTile> possiblePositions = new List<DungeonTile>();
+            _currentRetryAmount = 0;
 
             while (!foundSpawner)
             {
@@ -83,8 +84,8 @@ public class SpawnFromSpawners : EmptinessSpawningBase
                     _currentRetryAmount++;
                 }
 
-                // Aborts the whole call after more than _maxRetryAmount failed hops (11 with the
-                // default 10).
+                // Aborts the whole call after more than _maxRetryAmount failed hops in one pick (11
+                // with the default 10).
                 if (_currentRetryAmount > _maxRetryAmount)
                 {
                     _currentRetryAmount = 0;

@@ -134,13 +134,17 @@ namespace DungeonsOfLoot.Tests
         }
 
         [Theory]
-        [InlineData(4, 3, true)]
-        [InlineData(5, 3, false)]
-        [InlineData(5, 10, true)]
-        public void RoomsShuffleOnTheTimerFasterWithAHigherDivider(int divider, float wait, bool shuffled)
+        [InlineData(4, 3, true, 0)]
+        [InlineData(5, 3, false, 0)]
+        [InlineData(5, 10, true, 0)]
+        [InlineData(4, 3, false, 100)]
+        public void RoomsShuffleOnTheTimerFasterWithAHigherDividerAndSlowerWithAShiftBuff(int divider, float wait, bool shuffled, float shiftBuff)
         {
             using var play = new Play();
             play.StartRun("random", 1, Play.NoEmptiness, ("DifficultyDivider", divider));
+            var loot = new Loot { BaseValue = 1 };
+            loot.ApplyEffects(new[] { new Effect { Type = BuffOrDebuff.Buff, EffectsWhat = EffectsWhat.DungeonShifting, Amount = shiftBuff } });
+            Play.Player.AddLoot(loot);
             var order = Play.State.Rooms.Select(r => r.Id).ToList();
             play.Do($"wait {wait}");
             Assert.Equal(shuffled, !order.SequenceEqual(Play.State.Rooms.Select(r => r.Id)));

@@ -63,6 +63,14 @@ namespace DungeonsOfLoot.Tests
             var box = GoToClosedLoot(play);
             var screen = play.WalkTo(box.TileX, box.TileY);
             Assert.Contains("Item: Relic 1 of Lilium\nItem Story: Part 1 of the story of Lilium.", screen);
+
+            var pickup = Game.Find<ItemPickupUi>();
+            var loot = new Loot();
+            loot.ApplyEffects(new[] { new Effect { Type = BuffOrDebuff.Buff, EffectsWhat = EffectsWhat.LootSpawns, Amount = 10 } });
+            pickup.Setup(loot, null, null);
+            pickup.Setup(loot, null, null);
+            play.Do("wait 0.1");
+            Assert.Single(Play.Field<Transform>(pickup, "_buffDebuffHolder").Cast<Transform>());
         }
 
         [Theory]
@@ -167,7 +175,7 @@ namespace DungeonsOfLoot.Tests
             play.StartRun(mode, 1, Play.NoEmptiness, ("PlayerGold", 100));
             var room = Play.State.CurrentRoom;
             var (x, y) = Play.Position;
-            var hole = new[] { (x + 1, y), (x - 1, y), (x, y + 1), (x, y - 1) }.First(p => Play.Tile(p.Item1, p.Item2).TileType == TileType.Floor);
+            var hole = new[] { (x + 1, y), (x - 1, y), (x, y + 1), (x, y - 1) }.First(p => Play.Gameplay.CanMoveToTile(p.Item1, p.Item2));
             room.IsEmpty[hole.Item1, hole.Item2] = true;
             Play.Gameplay.UpdateRoom(room, false);
 

@@ -34,6 +34,24 @@ namespace DungeonsOfLoot.Tests
             Assert.Equal((MiniMapState.Unexplored, MiniMapState.End, MiniMapState.Empty), (states[11, 0], states[12, 0], states[13, 0]));
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void RandomStartAndEndRoomsAreNeverTheSameRoom(bool presetEnd)
+        {
+            var rooms = new List<DungeonRoomData> { new DungeonRoomData { Layout = Row(Color.white) } };
+            var names = Enumerable.Range(0, 13).Select(i => new RoomName { Name = $"room {i}" }).ToList();
+            var layout = new DungeonLayoutData { Layout = Row(Color.white, presetEnd ? new Color(0.5f, 1f, 0.5f) : Color.white) };
+            for (int seed = 0; seed < 20; seed++)
+            {
+                UnityEngine.Random.InitState(seed);
+                var state = new DungeonState();
+                var start = state.InitialiseState(rooms, names, layout, 0, 0);
+                Assert.False(start.IsEnd);
+                Assert.Single(state.Rooms, r => r.IsEnd);
+            }
+        }
+
         [Fact]
         public void RoomColoursReadAsTileTypesWithEmptinessAndTheDogStatueFlag()
         {

@@ -102,7 +102,10 @@ namespace UnityEngine
             go.destroyed = true;
             _objects.Remove(go);
             foreach (var behaviour in go.components.OfType<MonoBehaviour>())
+            {
                 behaviour.StopAllCoroutines();
+                Send(behaviour, "OnDestroy");
+            }
             foreach (var child in go.transform.children.ToList())
                 DestroyTree(child.gameObject);
             go.transform.parent?.children.Remove(go.transform);

@@ -186,7 +186,7 @@ namespace UnityEngine
     {
     }
 
-    public class Transform : Component
+    public class Transform : Component, IEnumerable
     {
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
         [NonSerialized] Transform _parent;
@@ -197,6 +197,7 @@ namespace UnityEngine
 
         public Transform parent { get => _parent; set => SetParent(value); }
         public Transform GetChild(int index) => children[index];
+        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public Vector3 position
         {

@@ -32,9 +32,9 @@ namespace DungeonsOfLoot.Entities.Gameplay
             var layoutArray = layout.LayoutToSectionNumber();
 
             // Integer Random.Range excludes the max, so loot goes to min to min + 9 rooms and NPCs
-            // or statues to 0 to min + 4. Both counts are later capped by the rooms that qualify.
+            // or statues to min to min + 4. Both counts are later capped by the rooms that qualify.
             int lootToCreate = UnityEngine.Random.Range(minLootInRooms, minLootInRooms + 10);
-            int npcStatueToCreate = UnityEngine.Random.Range(0, minNpcAndStatueRooms + 5);
+            int npcStatueToCreate = UnityEngine.Random.Range(minNpcAndStatueRooms, minNpcAndStatueRooms + 5);
             int index = 0;
             bool hasAddedDog = false;
             bool needsToAssignStart = true;
@@ -110,13 +110,13 @@ namespace DungeonsOfLoot.Entities.Gameplay
             bool assigned = false;
             if (needsToAssignStart)
             {
-                // Redraws until a non-secret room comes up, so the layout needs at least one. With
-                // no rooms at all, Rooms[0] throws.
+                // Redraws until a non-secret room other than a preset end comes up, so the layout
+                // needs at least one. With no rooms at all, Rooms[0] throws.
                 while (!assigned)
                 {
                     int indexToUse = UnityEngine.Random.Range(0, Rooms.Count);
                     var startRoom = Rooms[indexToUse];
-                    if (!startRoom.IsSecretRoom)
+                    if (!startRoom.IsSecretRoom && !startRoom.IsEnd)
                     {
                         startRoom.IsStart = true;
                         Rooms[indexToUse] = startRoom;
@@ -137,11 +137,12 @@ namespace DungeonsOfLoot.Entities.Gameplay
             if (needsToAssignEnd)
             {
                 assigned = false;
+                // The start room is skipped, so the layout needs a second non-secret room.
                 while (!assigned)
                 {
                     int indexToUse = UnityEngine.Random.Range(0, Rooms.Count);
                     var endRoom = Rooms[indexToUse];
-                    if (!endRoom.IsSecretRoom)
+                    if (!endRoom.IsSecretRoom && !endRoom.IsStart)
                     {
                         endRoom.IsEnd = true;
                         Rooms[indexToUse] = endRoom;

@@ -188,10 +188,10 @@ namespace DungeonsOfLoot.Managers.CoreGame
 
         private void UpdateSpaceSpawnTimer()
         {
-            // Once the interval, shortened by a higher divider, has passed, the timer resets and
-            // skips the increment for that frame; with base 10 and divider 2 it fires every 5
-            // seconds.
-            if (_currentTime >= _timePerSpaceSpawnBase / _difficultyDivider)
+            // Once the interval, changed by effects and shortened by a higher divider, has passed,
+            // the timer resets and skips the increment for that frame; with base 10, no effects
+            // and divider 2 it fires every 5 seconds.
+            if (_currentTime >= (_timePerSpaceSpawnBase + _timePerSpaceSpawnEffect) / _difficultyDivider)
             {
                 _currentTime = 0;
                 return;
@@ -202,9 +202,9 @@ namespace DungeonsOfLoot.Managers.CoreGame
 
         private void UpdateDungeonShiftTimer()
         {
-            // Rooms are reshuffled once every base divided by divider seconds; the timer continues
-            // from 0 after the reset.
-            if (_currentDungeonShiftTime >= _timePerDungeonShiftBase / _difficultyDivider)
+            // Rooms are reshuffled once every base plus effects divided by divider seconds; the
+            // timer continues from 0 after the reset.
+            if (_currentDungeonShiftTime >= (_timePerDungeonShiftBase + _timePerDungeonShiftEffect) / _difficultyDivider)
             {
                 _dungeonState.ShuffleRooms();
                 _currentDungeonShiftTime = 0;
@@ -603,10 +603,9 @@ namespace DungeonsOfLoot.Managers.CoreGame
                 // later rooms reuse the same pooled objects.
                 _gameManager.AddObjects(managedTiles, false);
 
-                // The upper bound of the int overload of Random.Range is exclusive, so with the
-                // extra -1 the last free floor tile is never chosen as the spawn point, and a room
-                // with a single floor tile yields index 0 only.
-                Vector2 spawn = availableSpawns[Random.Range(0, availableSpawns.Count - 1)];
+                // The upper bound of the int overload of Random.Range is exclusive, so any free
+                // floor tile can be chosen as the spawn point.
+                Vector2 spawn = availableSpawns[Random.Range(0, availableSpawns.Count)];
 
                 _player.position = new Vector3(spawn.x, spawn.y, 0);
             }
@@ -648,22 +647,21 @@ namespace DungeonsOfLoot.Managers.CoreGame
             {
                 case TileType.Wall:
                 case TileType.TogglableWall:
-                    // With the exclusive upper bound and the -1, the last sprite of the array is
-                    // never picked; a one-element array still returns index 0.
-                    return _currentTheme.Wall[Random.Range(0, _currentTheme.Wall.Length - 1)];
+                    // The upper bound is exclusive, so every sprite of the array can be picked.
+                    return _currentTheme.Wall[Random.Range(0, _currentTheme.Wall.Length)];
                 case TileType.Floor:
                 case TileType.FloorWithLoot:
                 case TileType.Trap:
                 case TileType.DogStatue:
-                    return _currentTheme.Floor[Random.Range(0, _currentTheme.Floor.Length - 1)];
+                    return _currentTheme.Floor[Random.Range(0, _currentTheme.Floor.Length)];
                 case TileType.Door:
                     return _currentTheme.Door;
                 case TileType.Empty:
                     return _currentTheme.EmptySpace;
                 case TileType.End:
-                    return isEnd ? _currentTheme.End : _currentTheme.Floor[Random.Range(0, _currentTheme.Floor.Length - 1)];
+                    return isEnd ? _currentTheme.End : _currentTheme.Floor[Random.Range(0, _currentTheme.Floor.Length)];
                 default:
-                    return _currentTheme.Wall[Random.Range(0, _currentTheme.Wall.Length - 1)];
+                    return _currentTheme.Wall[Random.Range(0, _currentTheme.Wall.Length)];
             }
         }
 

@@ -141,6 +141,11 @@ namespace DungeonsOfLoot.Managers.TitleScreen
 			_unlockNotification.SetActive(WorldManager.HasUnreadNotification("Unlocks"));
 		}
 
+		private void OnDestroy()
+		{
+			InputUser.onChange -= UpdateCurrentControllerSetup;
+		}
+
 		private void UpdateCurrentControllerSetup(InputUser user, InputUserChange userEvent, InputDevice device)
 		{
 			if (userEvent == InputUserChange.DevicePaired)
