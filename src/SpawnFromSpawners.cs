@@ -35,14 +35,16 @@ public class SpawnFromSpawners : EmptinessSpawningBase
             bool foundSpawner = false;
             List<DungeonTile> possibleSpawn = new List<DungeonTile>();
             List<DungeonTile> possiblePositions = new List<DungeonTile>();
-            _currentRetryAmount = 0;
 
             while (!foundSpawner)
             {
                 // A dead end ends only this pick, and the outer loop still tries the remaining
-                // ones.
+                // ones, with the retry count starting again.
                 if (dungeonTile == null)
+                {
+                    _currentRetryAmount = 0;
                     break;
+                }
 
                 // Reads the 3x3 block around the tile without bounds checks, so the tile must not
                 // sit on the array's outer edge.
