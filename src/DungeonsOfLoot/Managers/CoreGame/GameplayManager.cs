@@ -104,7 +104,7 @@ namespace DungeonsOfLoot.Managers.CoreGame
 
             int dungeonToLoad = PlayerPrefs.GetInt("DungeonNumber");
 
-            StoryMode = PlayerPrefs.GetInt("RandomLoot") == 1 ? false : true;
+            StoryMode = PlayerPrefs.GetInt("RandomLoot") != 1;
 
 
             _visualManager.SelectDungeonTheme(dungeonToLoad);
@@ -160,7 +160,7 @@ namespace DungeonsOfLoot.Managers.CoreGame
             // creates no new objects.
             for (int i = 0; i < _tilePoolMax; i++)
             {
-                var tile = Instantiate(_dungeonManager.GetTilePrefab(), new Vector3(0, 0), _dungeonManager.GetTilePrefab().transform.rotation);
+                var tile = Instantiate(_dungeonManager.GetTilePrefab(), Vector3.zero, _dungeonManager.GetTilePrefab().transform.rotation);
                 tile.SetActive(false);
                 _tilePool.Add(tile);
             }
@@ -287,7 +287,7 @@ namespace DungeonsOfLoot.Managers.CoreGame
                 // are already empty.
                 if (tile.EmptinessStage == _emptinessMaxProgression && tile.EmptinessStage != 99)
                 {
-                    tile.SetupTile(GetBase(TileType.Empty, _dungeonState.CurrentRoom.IsEnd), TileType.Empty, false, false, true, false, false, new Vector2(0, 0), 99, false, 0, TransitionDirection.Up);
+                    tile.SetupTile(GetBase(TileType.Empty, _dungeonState.CurrentRoom.IsEnd), TileType.Empty, false, false, true, false, false, Vector2.zero, 99, false, 0, TransitionDirection.Up);
 
                     _isEmpty[tile.TileX, tile.TileY] = true;
 
@@ -384,7 +384,7 @@ namespace DungeonsOfLoot.Managers.CoreGame
         {
             // Outside story mode the end room is always open; in story mode it opens only once
             // InventoryFull(12) is true.
-            return !StoryMode ? true : (StoryMode && _playerObject.InventoryFull(12)) ? true : false;
+            return !StoryMode || _playerObject.InventoryFull(12);
         }
 
         public bool FinalItemCollected()
@@ -704,7 +704,7 @@ namespace DungeonsOfLoot.Managers.CoreGame
 
         public void ExitRun()
         {
-            SceneManager.LoadScene(1);
+            SceneManager.LoadScene((int)GameScene.LevelsScene);
         }
 
         public void FinishedDungeon()

@@ -147,9 +147,8 @@ namespace DungeonsOfLoot.Managers.General
 		/// </summary>
 		public static bool ToggleUsingController()
 		{
-			bool flag = !DisplayControllerIcons;
-			DisplayControllerIcons = flag;
-			return flag;
+			DisplayControllerIcons = !DisplayControllerIcons;
+			return DisplayControllerIcons;
 		}
 
 		public static void UpdateMusicVolume(float newVolume)

@@ -352,10 +352,10 @@ namespace DungeonsOfLoot.Managers.TitleScreen
 		/// </summary>
 		IEnumerator LoadScene()
 		{
-			AsyncOperation _scene = SceneManager.LoadSceneAsync(_startGameScene);
+			AsyncOperation scene = SceneManager.LoadSceneAsync(_startGameScene);
 			// While activation is off, Unity keeps the scene loaded but inactive, so nothing
 			// switches early.
-			_scene.allowSceneActivation = false;
+			scene.allowSceneActivation = false;
 			_waitingForInput = true;
 			// Wait for the minimum load time
 			yield return new WaitForSecondsRealtime(_minLoadTime);
@@ -368,7 +368,7 @@ namespace DungeonsOfLoot.Managers.TitleScreen
 				_minLoadTime = 0;
 				yield return null;
 			}
-			_scene.allowSceneActivation = true;
+			scene.allowSceneActivation = true;
 		}
 	}
 }

@@ -37,8 +37,8 @@ namespace DungeonsOfLoot.Entities.Gameplay.UI
                 return;
             }
 
-            _icon.color = new Color(1, 1, 1, 1);
-            _count.color = new Color(1, 1, 1, 1);
+            _icon.color = Color.white;
+            _count.color = Color.white;
             _count.text = count.ToString();
         }
     }
